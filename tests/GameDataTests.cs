@@ -67,10 +67,12 @@ public class GameDataTests
     [Fact]
     public void FirstUncover_MovesTheMinesAwayFromTheHexAndItsNeighbours()
     {
-        GameData game = NewGameWithMinesAt(7, (5, 3), (5, 2), (4, 3), (6, 3), (5, 4), (4, 4), (6, 4));
+        GameData game = NewGameWithMinesAt(7);
         GameData.Hex first = game.GetHex(5, 3);
         List<GameData.Hex> group = first.GetNeighbors();
         group.Add(first);
+        foreach (GameData.Hex hex in group)
+            hex.hasMine = true;
         // Flags everywhere else keep the opening from reaching the whole board.
         foreach (GameData.Hex hex in AllHexes(game).Except(group))
             hex.covered = GameData.HexStatus.MARKED;
