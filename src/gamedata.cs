@@ -267,7 +267,7 @@ namespace Hexagonal_Minesweeper_2019
         {
             get
             {
-                if (this.endTime > 0)
+                if (this.gamePlayStatus == GamePlayStatus.WON || this.gamePlayStatus == GamePlayStatus.EXPLODED)
                     return this.endTime;
 
                 // Maximum elapsed time in game is 999 seconds

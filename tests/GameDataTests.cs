@@ -164,7 +164,8 @@ public class GameDataTests
         game.startTime = DateTime.Now.AddSeconds(-2000);
         Assert.Equal(999, game.ElapsedTime);
 
-        game.endTime = 42;
-        Assert.Equal(42, game.ElapsedTime);
+        game.endTime = 0;
+        game.gamePlayStatus = GameData.GamePlayStatus.EXPLODED;
+        Assert.Equal(0, game.ElapsedTime);
     }
 }
