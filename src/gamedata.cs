@@ -308,10 +308,10 @@ namespace Hexagonal_Minesweeper_2019
                     return false;
                 }
 
-                // Decrements only for safe hexes. In right-to-left mode, uncovering any hex in
-                // column 0 also wins.
+                // Decrements only for safe hexes. In right-to-left mode, uncovered hexes that join
+                // column 0 to the rightmost column also win.
                 if ((--this.unMinedHexesLeft <= 0) ||
-                    (this.Options.rightToLeft && (hex.Col == 0)))
+                    (this.Options.rightToLeft && this.UncoveredHexesJoinLeftAndRightColumns(hex)))
                 {
                     this.endTime = this.ElapsedTime;
                     this.gamePlayStatus = GamePlayStatus.WON;
@@ -358,6 +358,27 @@ namespace Hexagonal_Minesweeper_2019
             }
 
             return true;
+        }
+
+        // True when the uncovered hexes connected to hex reach both column 0 and the last column
+        private bool UncoveredHexesJoinLeftAndRightColumns(Hex hex)
+        {
+            HashSet<Hex> reached = new HashSet<Hex> { hex };
+            Queue<Hex> toVisit = new Queue<Hex>(reached);
+            bool left = false, right = false;
+            while (toVisit.Count > 0)
+            {
+                Hex h = toVisit.Dequeue();
+                left |= (h.Col == 0);
+                right |= (h.Col == this.HexesWide - 1);
+                foreach (Hex n in h.GetNeighbors())
+                {
+                    if (n.covered == HexStatus.UNCOVERED && reached.Add(n))
+                        toVisit.Enqueue(n);
+                }
+            }
+
+            return left && right;
         }
 
         // Player lost. Adjust state of game

@@ -124,6 +124,18 @@ public class GameDataTests
     }
 
     [Fact]
+    public void RightToLeft_ALeftColumnHexNotJoinedToTheRightColumnByUncoveredHexesDoesNotWin()
+    {
+        GameData game = NewGameWithMinesAt(1, (1, 0));
+        game.Options.rightToLeft = true;
+        game.gamePlayStatus = GameData.GamePlayStatus.RUNNING;
+
+        Assert.True(game.UncoverHex(game.GetHex(0, 0)));
+
+        Assert.Equal(GameData.GamePlayStatus.RUNNING, game.gamePlayStatus);
+    }
+
+    [Fact]
     public void FindHex_MapsAPixelToTheHexUnderIt()
     {
         GameData game = NewGameWithMinesAt(0);
