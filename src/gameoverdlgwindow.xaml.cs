@@ -68,15 +68,15 @@ namespace Hexagonal_Minesweeper_2019
             else
             {
                 this.labelBestTime.Content = sfod.bestTimes[0];
-                if (data.gamePlayStatus == GameData.GamePlayStatus.WON)     // If you won this game, that date obviously implicitly "goes with" the best time
+                if (data.isNewBest)     // If this game set the best time, that date obviously implicitly "goes with" the best time
                 {
                     this.labelBestTimeDateLabel.Visibility = Visibility.Hidden;
                     this.labelBestTimeDate.Visibility = Visibility.Hidden;
                 }
                 else
                 {
-                    // A loss shows the date of the stored best time, since today's date is not
-                    // part of it.
+                    // Any other game shows the date of the stored best time, since today's date is
+                    // not part of it.
                     this.labelBestTimeDate.Content = sfod.dateOfBestTimes[0].ToShortDateString();
                 }
             }
