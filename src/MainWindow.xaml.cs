@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -33,15 +34,23 @@ namespace Hexagonal_Minesweeper_2019
         private const string m_cheatString = "xyzzy\r\r";
         private DateTime m_minimizedTime = DateTime.MinValue;
 
+        // Frees a GDI bitmap handle from GetHbitmap once CreateBitmapSourceFromHBitmap has copied it
+        [DllImport("gdi32.dll")]
+        internal static extern bool DeleteObject(IntPtr hObject);
+
         public MainWindow()
         {
             InitializeComponent();
 
             // WPF cannot show a System.Drawing bitmap directly, so the resource is converted
             // through a GDI HBITMAP.
-            BitmapSource bitmap = Imaging.CreateBitmapSourceFromHBitmap(Properties.Resources.TIME_ICON.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            IntPtr hBitmap = Properties.Resources.TIME_ICON.GetHbitmap();
+            BitmapSource bitmap = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            DeleteObject(hBitmap);
             imageTimeIcon.Source = bitmap;
-            bitmap = Imaging.CreateBitmapSourceFromHBitmap(Properties.Resources.MINES_LEFT_ICON.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            hBitmap = Properties.Resources.MINES_LEFT_ICON.GetHbitmap();
+            bitmap = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            DeleteObject(hBitmap);
             imageMinesLeftIcon.Source = bitmap;
 
             // A null result from Deserialize means there is no usable saved data, so defaults are

@@ -122,26 +122,31 @@ namespace Hexagonal_Minesweeper_2019
                     questionMarkOverlay = Hexagonal_Minesweeper_2019.Properties.Resources.QUESTION_MARK_OVERLAY_lightBkgd;
                     break;
             }
+            IntPtr hCovered = coveredBitmap.GetHbitmap(), hUncovered = uncoveredBitmap.GetHbitmap(), hMarked = markedOverlay.GetHbitmap(), hQuestionMark = questionMarkOverlay.GetHbitmap();
             m_coveredBitmap = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                        coveredBitmap.GetHbitmap(),
+                        hCovered,
                         IntPtr.Zero,
                         Int32Rect.Empty,
                         System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
             m_uncoveredBitmap = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                        uncoveredBitmap.GetHbitmap(),
+                        hUncovered,
                         IntPtr.Zero,
                         Int32Rect.Empty,
                         System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
             m_markedOverlay = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                        markedOverlay.GetHbitmap(),
+                        hMarked,
                         IntPtr.Zero,
                         Int32Rect.Empty,
                         System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
             m_questionMarkOverlay = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                        questionMarkOverlay.GetHbitmap(),
+                        hQuestionMark,
                         IntPtr.Zero,
                         Int32Rect.Empty,
                         System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+            MainWindow.DeleteObject(hCovered);
+            MainWindow.DeleteObject(hUncovered);
+            MainWindow.DeleteObject(hMarked);
+            MainWindow.DeleteObject(hQuestionMark);
         }
 
         public void SetOwner(MainWindow win) { m_owner = win; }
