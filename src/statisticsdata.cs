@@ -232,13 +232,14 @@ namespace Hexagonal_Minesweeper_2019
         /// </summary>
         public static StatisticsData Deserialize()
         {
+            FileStream fs = null;
             try
             {
                 String dirName = MainWindow.AppDataDir;
                 if (!Directory.Exists(dirName))
                     return null;
                 String path = Path.Combine(dirName, "statistics.xml");
-                FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.None);
+                fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.None);
                 XmlSerializer s = new XmlSerializer(typeof(StatisticsData));
                 StatisticsData sd = s.Deserialize(fs) as StatisticsData;
                 fs.Close();
@@ -246,6 +247,9 @@ namespace Hexagonal_Minesweeper_2019
             }
             catch
             {
+                if (fs != null)
+                    fs.Close();
+
                 return null;
             }
         }
