@@ -166,10 +166,10 @@ namespace Hexagonal_Minesweeper_2019
             Thickness margins = this.Margin;
             // Columns step 12 px apart and each hex is 16 px wide, so the last column adds 16
             // instead of 12. Example: 12 wide gives 12*12 + 16 - 12 + 2 = 150.
-            int width = m_gameData.HexesWide * 12 + 16 - 12 + 2;   // 2 added because I don't want outer edge of hex tht has lines on the bottom/right sides clipped
+            int width = m_gameData.HexesWide * GameData.HEX_COL_WIDTH + 16 - GameData.HEX_COL_WIDTH + 2;   // 2 added because I don't want outer edge of hex tht has lines on the bottom/right sides clipped
             // Rows step 16 px; the extra 8 allows for alternate columns sitting half a row lower.
             // Example: 8 high gives 8*16 + 8 + 2 = 138.
-            int height = m_gameData.HexesHigh * 16 + 8 + 2;         // 2 added because I don't want outer edge of hex tht has lines on the bottom/right sides clipped
+            int height = m_gameData.HexesHigh * GameData.HEX_ROW_HEIGHT + GameData.HEX_ROW_HEIGHT / 2 + 2;         // 2 added because I don't want outer edge of hex tht has lines on the bottom/right sides clipped
             // Only a parent Grid is resized; under any other parent this does nothing.
             Grid grid = this.Parent as Grid;
             if (grid != null)
@@ -300,8 +300,8 @@ namespace Hexagonal_Minesweeper_2019
             base.OnRender(dc);
 
             // paint background
-            Rect windingRect = new Rect(0, 0, this.ActualWidth, this.ActualHeight);
-            dc.DrawRectangle(Brushes.LightGray, null, windingRect);
+            Rect backgroundRect = new Rect(0, 0, this.ActualWidth, this.ActualHeight);
+            dc.DrawRectangle(Brushes.LightGray, null, backgroundRect);
 
             // draw hexes
             if (m_gameData != null)
@@ -325,8 +325,7 @@ namespace Hexagonal_Minesweeper_2019
             // Shifts the click 2 px left to line up with the drawn hexes before the grid lookup.
             // FindHex may return null for points outside any hex.
             pos.X -= 2;
-            GameData.Hex hex = m_gameData.FindHex((int)pos.X, (int)pos.Y);
-            return hex;
+            return m_gameData.FindHex((int)pos.X, (int)pos.Y);
         }
 
         private void SetMouseDownHex(MouseEventArgs e)
