@@ -84,25 +84,25 @@ namespace Hexagonal_Minesweeper_2019
         /// </summary>
         private void radioButtonBeginner_Checked(object sender, RoutedEventArgs e)
         {
-            textBoxMines.Text = 15.ToString();
-            textBoxColumns.Text = 12.ToString();
-            textBoxRows.Text = 8.ToString();
+            textBoxMines.Text = "15";
+            textBoxColumns.Text = "12";
+            textBoxRows.Text = "8";
             EnableAndDisableControls();
         }
 
         private void radioButtonIntermediate_Checked(object sender, RoutedEventArgs e)
         {
-            textBoxMines.Text = 60.ToString();
-            textBoxColumns.Text = 24.ToString();
-            textBoxRows.Text = 16.ToString();
+            textBoxMines.Text = "60";
+            textBoxColumns.Text = "24";
+            textBoxRows.Text = "16";
             EnableAndDisableControls();
         }
 
         private void radioButtonExpert_Checked(object sender, RoutedEventArgs e)
         {
-            textBoxMines.Text = 135.ToString();
-            textBoxColumns.Text = 36.ToString();
-            textBoxRows.Text = 16.ToString();
+            textBoxMines.Text = "135";
+            textBoxColumns.Text = "36";
+            textBoxRows.Text = "16";
             EnableAndDisableControls();
         }
 
