@@ -64,12 +64,12 @@ namespace Hexagonal_Minesweeper_2019
                 this.RightToLeft = false;
             }
 
-            public StatisicsForOneDifficulty(int mines, int columns, int rows, bool isrightToLeft)
+            public StatisicsForOneDifficulty(int mines, int columns, int rows, bool rightToLeft)
             {
                 this.Mines = mines;
                 this.Columns = columns;
                 this.Rows = rows;
-                this.RightToLeft = isrightToLeft;
+                this.RightToLeft = rightToLeft;
 
                 // 999 marks an unused slot; any recorded time is capped at 999, so it never goes
                 // into a slot that still holds 999 or fills one.
