@@ -106,5 +106,5 @@ namespace Hexagonal_Minesweeper_2019
                 return null;
             }
         }
-    };
     }
+}
